@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ButtonPanic : MonoBehaviour {
+	void OnClick()
+    {
+        DataManager.RESET_MODE = true;
+        DataManager.ResetData();
+    }
+}

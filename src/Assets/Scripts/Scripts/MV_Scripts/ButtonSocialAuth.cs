@@ -1,0 +1,7 @@
+using Dragons.Definitions;
+using UnityEngine;
+
+public class ButtonSocialAuth : MonoBehaviour
+{
+    
+}

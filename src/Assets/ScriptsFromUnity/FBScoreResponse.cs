@@ -1,0 +1,5 @@
+public class FBScoreResponse {
+	public string ResponsePassword;
+	public int ResponseStatus;
+	public string Message;
+}
