@@ -443,7 +443,7 @@ public class EventManager : MonoBehaviour
 		}
 	}
 
-	public static void ui_ShowHideSingleUIScreen(UIScreens screen, bool show, bool closeOthers )
+	public static void ui_ShowHideSingleUIScreen(UIScreens screen, bool show, bool closeOthers = false)
 	{
 		if (ui_ShowQuickUIEvent != null) {
 			ui_ShowQuickUIEvent.Invoke (screen, show, closeOthers);

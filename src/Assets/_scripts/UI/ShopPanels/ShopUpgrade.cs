@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Dragons.Definitions;
 using Dragons.Logic;
-using Dragons.Extensions;
 using System.Linq;
 
 public class ShopUpgrade : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Dragons.Definitions;
 using Dragons.Logic;
-using Dragons.Extensions;
 
 public class ItemIconData
 {

@@ -1,0 +1,8 @@
+public enum ModalClickType
+{
+	Yes,
+	Ok = Yes,
+	OKAY = Yes,
+	Left = Yes,
+	No
+}

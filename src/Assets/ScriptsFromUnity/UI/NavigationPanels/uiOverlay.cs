@@ -1,0 +1,7 @@
+using UnityEngine;
+using Dragons.Definitions;
+
+public class uiOverlay : MonoBehaviour {
+	public UIScreens UIPanelToUse;
+	public bool Darken = false;
+}
