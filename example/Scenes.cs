@@ -60,6 +60,7 @@ public static class Scenes
         root("ConditionManager", roots).AddComponent<ConditionManager>();
         root("IAPStore", roots).AddComponent<IAPStore>();
         root("PromoManager", roots).AddComponent<PromoManager>();
+        root("AdManager", roots).AddComponent<AdManager>();
 
         GameObject play = root("GamePlayManager", roots);
         GamePlayManager gameplay = play.AddComponent<GamePlayManager>();
