@@ -74,6 +74,8 @@ public static class Scenes
         gameplay.CurrentLava = make("CurrentLava", play);
         LavaPhaseChanger lavas = make("Lavas", play).AddComponent<LavaPhaseChanger>();
         lavas.Lavas = Enumerable.Range(1, 13).Select(i => make("Lava" + i.ToString("00"), lavas.gameObject)).ToList();
+        Cutscene cutscene = root("Cutscene", roots).AddComponent<Cutscene>();
+        cutscene.transformation = cutscene.gameObject.AddComponent<CutsceneTransformation>();
 
         foreach (DragonDefinition d in DataManager.Dragons.Dragons)
             dragon(d, cam, roots);
@@ -134,6 +136,7 @@ public static class Scenes
         stats.labelName = label("LabelName", stats.gameObject);
         stats.labelStats = label("LabelStats", stats.gameObject);
         stats.labelDesc = label("LabelDesc", stats.gameObject);
+        panels[UIScreens.Overlay].SetActive(false);
 
         GameObject confirm = panels[UIScreens.ModalConfirm];
         modalLabels(confirm);
@@ -206,7 +209,7 @@ public static class Scenes
 
     static GameObject listItem(string name, GameObject parent, UITable table, Camera cam)
     {
-        GameObject go = make(name, parent);
+        GameObject go = make(name, parent, false);
         UpgradeListItem item = go.AddComponent<UpgradeListItem>();
         item.item = new UpgradeDefinition { Conditions = new List<ConditionDefinition>() };
         item.UICamera = cam;
