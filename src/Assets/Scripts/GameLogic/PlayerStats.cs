@@ -308,7 +308,7 @@ namespace Dragons.Logic
 		
 		public DragonPhase ReturnCurrentDragonPhase ()
 		{
-			return OwnedDragonIndex < 0 ? DragonPhase.ShareLock : DragonsOwned [OwnedDragonIndex].Phase;
+			return OwnedDragonIndex < 0 ? DragonPhase.Locked : DragonsOwned [OwnedDragonIndex].Phase;
 		}
 
 		public DragonType ReturnCurrentDragonType(){
