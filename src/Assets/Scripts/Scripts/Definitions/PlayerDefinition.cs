@@ -103,7 +103,7 @@ namespace Dragons.Definitions
         public List<MetConditions> Conditions { get; set; }
 
 
-        public DateTime GetTimeStarted { get { return new DateTime(TimeStarted); } }
+        public DateTime GetTimeStarted { get { return new DateTime(TimeStarted, DateTimeKind.Utc); } }
     }
 
     [Serializable]
