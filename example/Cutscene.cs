@@ -1,8 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-// Stand-in for the scene's transformation cutscene animation (not in the files): when the game starts the
-// transformation, the clip plays and fires its two animation events on CutsceneTransformation, Reveal then Hide.
+// The CoreGame scene's transformation clip: once started it fires its animation events Reveal, then Hide.
 public class Cutscene : MonoBehaviour
 {
     public CutsceneTransformation transformation;
