@@ -37,27 +37,30 @@ public class Game
 
     public string Command(string line)
     {
-        string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";
+        string rest = words.Length > 1 ? words[1] : "";
         switch (words[0])
         {
             case "click":
-                Click(words[1]);
+                Click(rest);
                 break;
             case "type":
-                Find(words[1]).GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
+                Find(splitPath(rest, out string text)).GetComponent<UIInput>().value = text;
                 break;
             case "send":
-                Find(words[1]).SendMessage(words[2].Split(' ')[0], words[2].Contains(' ') ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
+                string target = splitPath(rest, out string call);
+                string[] message = call.Split(' ', 2);
+                Find(target).SendMessage(message[0], message.Length > 1 ? message[1] : null);
                 Engine.Frame();
                 break;
             case "key":
-                Engine.PressKey(Enum.Parse<KeyCode>(words[1]));
+                Engine.PressKey(Enum.Parse<KeyCode>(rest));
                 Engine.Frame();
                 break;
             case "wait":
-                Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "pause":
                 Engine.SendToAll("OnApplicationPause", true);
@@ -80,6 +83,18 @@ public class Game
         if (Engine.QuitRequested)
             Quit();
         return "";
+    }
+
+    static string splitPath(string rest, out string remainder)
+    {
+        for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
+            if (tryFind(rest.Substring(0, i)) != null)
+            {
+                remainder = rest.Substring(i + 1);
+                return rest.Substring(0, i);
+            }
+        remainder = "";
+        return rest;
     }
 
     public void Click(string path)
@@ -115,15 +130,22 @@ public class Game
 
     public static GameObject Find(string path)
     {
-        string[] names = path.Split('/');
-        IEnumerable<Transform> found = Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null).Select(o => o.transform);
-        GameObject match = null;
-        foreach (Transform root in found)
-            if ((match = walk(root, names, 0)) != null)
-                break;
+        GameObject match = tryFind(path);
         if (match == null)
             throw new ArgumentException("no active object at " + path);
         return match;
+    }
+
+    static GameObject tryFind(string path)
+    {
+        string[] names = path.Split('/');
+        foreach (GameObject root in Engine.Objects.Where(o => o.activeInHierarchy && o.transform.parent == null))
+        {
+            GameObject match = walk(root.transform, names, 0);
+            if (match != null)
+                return match;
+        }
+        return null;
     }
 
     static GameObject walk(Transform t, string[] names, int index)

@@ -206,7 +206,7 @@ public static class Scenes
 
     static GameObject listItem(string name, GameObject parent, UITable table, Camera cam)
     {
-        GameObject go = make(name, parent);
+        GameObject go = make(name, parent, false);
         UpgradeListItem item = go.AddComponent<UpgradeListItem>();
         item.item = new UpgradeDefinition { Conditions = new List<ConditionDefinition>() };
         item.UICamera = cam;

@@ -794,7 +794,7 @@ public class DataManager : MonoBehaviour {
 		else{
 			player = new PlayerStats();
 			if(!useprefs){
-				EventManager.DB_newPlayer(Temp, false);
+				EventManager.DB_newPlayer(player, false);
 			}
 		}
 		
