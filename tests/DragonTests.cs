@@ -14,12 +14,6 @@ public class DragonTests : GameTest
 
     static PlayerStats Player => DataManager.player;
 
-    static bool Active(string path)
-    {
-        try { Game.Find(path); return true; }
-        catch (ArgumentException) { return false; }
-    }
-
     static string Item(int id)
     {
         Transform grid = Game.Find("UI Root/PanelShopUpgrade/Scroll/Grid").transform;
@@ -70,12 +64,12 @@ public class DragonTests : GameTest
         TapEgg(1);
         Run("wait 3");
         Assert.Equal(DragonPhase.Young, Player.ReturnCurrentDragonPhase());
-        Assert.True(Active("01Dragon/DragonB") && Active("01Dragon/Gem") && !Active("01Dragon/Egg"));
+        Assert.True(Shown("01Dragon/DragonB") && Shown("01Dragon/Gem") && !Shown("01Dragon/Egg"));
         Assert.Equal((long)DragonPhase.Young, Rows("select Phase from CoreDragonDefinition where ID=1")[0][0]);
 
         Run(CheatGems, OpenShop, "wait 1", Item(140), "wait 3");
         Assert.Equal(DragonPhase.Adult, Player.ReturnCurrentDragonPhase());
-        Assert.True(Active("01Dragon/DragonC") && !Active("01Dragon/DragonB"));
+        Assert.True(Shown("01Dragon/DragonC") && !Shown("01Dragon/DragonB"));
         Assert.Equal("Your dragon grows into an adult!", Text(News));
         Assert.Equal((long)DragonPhase.Adult, Rows("select Phase from CoreDragonDefinition where ID=1")[0][0]);
     }
@@ -105,7 +99,7 @@ public class DragonTests : GameTest
         Assert.Equal("Ember", Text(Large));
         Run("click 02Dragon/Lock", "wait 0.5");
         Assert.Equal("You do not have enough keys to unlock this dragon!", Text(News));
-        Assert.True(Active("UI Root/PanelModalPurchase"));
+        Assert.True(Shown("UI Root/PanelModalPurchase"));
 
         Run("click UI Root/PanelModalPurchase/Close", CheatKeys, "click 02Dragon/Lock");
         Assert.Equal("Use 5 keys to unlock this dragon?", Text("UI Root/PanelModalConfirm/Message"));
@@ -113,7 +107,7 @@ public class DragonTests : GameTest
         Assert.Equal("You are now the proud owner of, Ember, the Fire dragon!", Text(News));
         Assert.Equal(2, Player.CurrentDragon);
         Assert.Equal(5f, Player.TotalKeys);
-        Assert.True(Active("02Dragon/Egg") && !Active("02Dragon/Lock"));
+        Assert.True(Shown("02Dragon/Egg") && !Shown("02Dragon/Lock"));
         Assert.Equal(new object[] { 2L, 5.0 }, Rows("select CurrentDragon, TotalKeys from CorePlayerDefinition")[0]);
         Assert.Equal(2, Rows("select ID from CoreDragonDefinition").Count);
     }
@@ -123,7 +117,7 @@ public class DragonTests : GameTest
     {
         Start();
         Run("click UI Root/MenuButtons/ButtonBuySpecial", "wait 1", TradeKeys);
-        Assert.True(Active("UI Root/PanelModalPurchase"));
+        Assert.True(Shown("UI Root/PanelModalPurchase"));
 
         Run("click UI Root/PanelModalPurchase/Close", CheatKeys, TradeKeys);
         Assert.Equal("Exchange 1 key for 360,000 Green dragon gems?", Text("UI Root/PanelModalConfirm/Message"));
@@ -175,7 +169,7 @@ public class DragonTests : GameTest
         Assert.Equal(owned ? 2 : 1, Rows("select ID from CoreDragonDefinition").Count);
         Assert.Equal(owned && id < 13 ? id : 1, Player.CurrentDragon);
         if (!owned)
-            Assert.True(Active("UI Root/PanelModalPurchase"));
+            Assert.True(Shown("UI Root/PanelModalPurchase"));
     }
 
     [Theory]

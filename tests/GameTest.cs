@@ -30,6 +30,11 @@ public abstract class GameTest : IDisposable
         return output;
     }
 
+    protected static bool Shown(string path)
+    {
+        try { return Game.Find(path) != null; } catch (ArgumentException) { return false; }
+    }
+
     protected string Text(string path)
     {
         return Game.Label(path).text;

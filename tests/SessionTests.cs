@@ -15,11 +15,6 @@ public class SessionTests : GameTest
         + "\"p15\":[{\"g1\":1,\"g2\":1,\"g3\":\"Green\",\"g4\":\"GemGreen\"}],\"p16\":\"2020-01-01\",\"p17\":\"2019-06-01\",\"p18\":[]}";
     const string OldMoss = "{\"d1\":1,\"d4\":1,\"d7\":10,\"d8\":\"Moss\",\"d11\":1,\"d14\":1234,\"d21\":\"Young\",\"d22\":\"Green\",\"d25\":[0.4,0.9,0.3],\"d30\":\"Old moss.\"}";
 
-    bool Shown(string path)
-    {
-        try { return Game.Find(path) != null; } catch (ArgumentException) { return false; }
-    }
-
     void Buy(string name)
     {
         string line = Game.Screen().Split('\n').First(l => l.EndsWith("/View/Name: " + name));
