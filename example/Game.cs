@@ -37,6 +37,11 @@ public class Game
 
     public string Command(string line)
     {
+        try { return run(line); } catch (ArgumentException e) { return e.Message + "\n"; }
+    }
+
+    string run(string line)
+    {
         string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";

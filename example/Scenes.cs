@@ -62,18 +62,6 @@ public static class Scenes
         root("PromoManager", roots).AddComponent<PromoManager>();
         root("AdManager", roots).AddComponent<AdManager>();
 
-        GameObject play = root("GamePlayManager", roots);
-        GamePlayManager gameplay = play.AddComponent<GamePlayManager>();
-        gameplay.cam = cam;
-        gameplay.SpecialTop = make("SpecialTop", play).transform;
-        gameplay.SpecialTop.localPosition = new Vector3(0, 5f, 0);
-        gameplay.MidScreen = make("MidScreen", play).transform;
-        gameplay.BtmScreen = make("BtmScreen", play).transform;
-        gameplay.BtmScreen.localPosition = new Vector3(0, -4f, 0);
-        gameplay.LavaOffset = make("LavaOffset", play).transform;
-        gameplay.CurrentLava = make("CurrentLava", play);
-        LavaPhaseChanger lavas = make("Lavas", play).AddComponent<LavaPhaseChanger>();
-        lavas.Lavas = Enumerable.Range(1, 13).Select(i => make("Lava" + i.ToString("00"), lavas.gameObject)).ToList();
         Cutscene cutscene = root("Cutscene", roots).AddComponent<Cutscene>();
         cutscene.transformation = cutscene.gameObject.AddComponent<CutsceneTransformation>();
 
@@ -150,6 +138,20 @@ public static class Scenes
             make("Button" + product, purchase).AddComponent<ButtonPurchaseItem>().ItemID = product;
         make("Close", purchase).AddComponent<ButtonSimpleClose>().TargetObjects = new[] { purchase };
 
+        GameObject play = root("GamePlayManager", roots);
+        GamePlayManager gameplay = play.AddComponent<GamePlayManager>();
+        gameplay.cam = cam;
+        gameplay.GemDropChance = 10f;
+        gameplay.SpecialTop = make("SpecialTop", play).transform;
+        gameplay.SpecialTop.localPosition = new Vector3(0, 5f, 0);
+        gameplay.MidScreen = make("MidScreen", play).transform;
+        gameplay.BtmScreen = make("BtmScreen", play).transform;
+        gameplay.BtmScreen.localPosition = new Vector3(0, -4f, 0);
+        gameplay.LavaOffset = make("LavaOffset", play).transform;
+        gameplay.CurrentLava = make("CurrentLava", play);
+        LavaPhaseChanger lavas = make("Lavas", play).AddComponent<LavaPhaseChanger>();
+        lavas.Lavas = Enumerable.Range(1, 13).Select(i => make("Lava" + i.ToString("00"), lavas.gameObject)).ToList();
+
         foreach (GameObject go in roots)
             go.SetActive(true);
     }
@@ -202,6 +204,7 @@ public static class Scenes
         shop.listSpecialItem = listItem("SpecialItem", templates, table, cam);
         shop.listClickGPO = listItem("ClickGPOItem", templates, table, cam);
         shop.blankItem = make("BlankItem", templates);
+        shop.blankItem.AddComponent<UIWidget>();
         shop.ClickListCount = 10;
         shop.UpgradeListCount = 20;
         shop.SpcListCount = 10;
@@ -277,11 +280,15 @@ public static class Scenes
         make("ButtonCheatGems", panel).AddComponent<ButtonCheatGems>();
         make("ButtonCheatKeys", panel).AddComponent<ButtonCheatKeys>();
         make("ButtonRestoreOldGame", panel).AddComponent<ButtonRestoreOldGame>();
-        make("ButtonRedeemCode", panel).AddComponent<ButtonRedeemCode>();
-        GameObject redeem = make("PanelRedeemCode", panel);
+        GameObject button = make("ButtonRedeemCode", panel);
+        button.AddComponent<ButtonRedeemCode>();
+        GameObject redeem = make("PanelRedeemCode", panel, false);
         PanelRedeemCode code = redeem.AddComponent<PanelRedeemCode>();
+        code.darkBlocker = make("DarkBlocker", panel, false);
         code.inputField = make("Input", redeem).AddComponent<UIInput>();
-        code.statusLabel = label("Status", redeem);
+        code.statusLabel = label("RedeemStatus", panel);
+        button.AddComponent<UIButtonActivate>().target = redeem;
+        button.AddComponent<UIButtonActivate>().target = code.darkBlocker;
         make("Submit", redeem).AddComponent<UIButton>().onClick.Add(new EventDelegate(code, "OnSubmit"));
     }
 

@@ -96,6 +96,8 @@ public class DragonTests : GameTest
     {
         Start();
         SwitchTo(1);
+        Restart();
+        Assert.True(DataManager.ranvid);
         Assert.Equal("Ember", Text(Large));
         Run("click 02Dragon/Lock", "wait 0.5");
         Assert.Equal("You do not have enough keys to unlock this dragon!", Text(News));

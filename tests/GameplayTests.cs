@@ -6,7 +6,7 @@ using Xunit;
 
 public class GameplayTests : GameTest
 {
-    const string Shop = "UI Root/PanelShopUpgrade/Scroll/Grid/";
+    const string Shop = "UI Root/PanelShopUpgrade/Scroll/Grid/", Key = "GamePlayManager/SpecialTop/SpecialDropKey(Clone)";
 
     static DragonDefinition Moss => DataManager.player.DragonsOwned[0];
 
@@ -109,7 +109,6 @@ public class GameplayTests : GameTest
     public void FullPowerMeterDropsSpecialsThatGiveGemsAndAKey()
     {
         Start();
-        GameObject.Find("GamePlayManager").GetComponent<GamePlayManager>().GemDropChance = 100f;
         for (int i = 0; i < 600 && !DataManager.player.inSpecialDrop; i++)
             Run("click 01Dragon/Egg");
         Run("wait 2");
@@ -117,7 +116,9 @@ public class GameplayTests : GameTest
         Run("click GamePlayManager/SpecialTop/SpecialDropEarth(Clone)");
         Assert.Equal(gems + 10f, Moss.TotalGemsOwned);
         Assert.Contains("/ClickedBonusLabel(Clone): +10\n", Game.Screen());
-        Run("click GamePlayManager/SpecialTop/SpecialDropKey(Clone)", "wait 4");
+        for (int i = 0; i < 2000 && !Shown(Key); i++)
+            Run(DataManager.player.inSpecialDrop ? "wait 0.05" : "click 01Dragon/Egg");
+        Run("click " + Key, "wait 4");
         Assert.Equal(1f, DataManager.player.TotalKeys);
         Assert.Equal(1.0, Rows("select TotalKeys from CorePlayerDefinition")[0][0]);
         Assert.False(DataManager.player.inSpecialDrop);

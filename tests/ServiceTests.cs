@@ -11,7 +11,7 @@ public class PromoServerFixture : IDisposable
 {
     readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
     readonly WebApplication server = promo::PromoServer.Program.Build(new[] { "--port", "0", "--codes",
-        "R_KEYS=keys:5,R_USED=used,R_OFF=disabled,P_KEYS=keys:2,P_DRG=dragon:2,P_UPG=upgrade:101" });
+        "R_KEYS=keys:5,R_MORE=keys:2,R_USED=used,R_OFF=disabled,P_KEYS=keys:2,P_DRG=dragon:2,P_UPG=upgrade:101" });
 
     public PromoServerFixture()
     {
@@ -28,7 +28,7 @@ public class PromoServerFixture : IDisposable
 
 public class ServiceTests : GameTest, IClassFixture<PromoServerFixture>
 {
-    const string News = "UI Root/NewsFlash/LabelNewsFlash", Redeem = "UI Root/PanelOptions/PanelRedeemCode", Special = "UI Root/PanelShopSpecial/", Purchase = "UI Root/PanelModalPurchase/";
+    const string News = "UI Root/NewsFlash/LabelNewsFlash", Redeem = "UI Root/PanelOptions/PanelRedeemCode", Status = "UI Root/PanelOptions/RedeemStatus", Special = "UI Root/PanelShopSpecial/", Purchase = "UI Root/PanelModalPurchase/";
 
     public ServiceTests(PromoServerFixture server) { }
 
@@ -36,19 +36,23 @@ public class ServiceTests : GameTest, IClassFixture<PromoServerFixture>
     public void RedeemCodeAddsKeysOnceAndNamesEachRefusal()
     {
         Start();
-        UILabel status = Game.Label(Redeem + "/Status");
+        Run("click UI Root/PanelOptions/ButtonRedeemCode");
         foreach (string[] refused in new[] { new[] { "NOPE", "Code Not Found" }, new[] { "R_USED", "Code already Used" }, new[] { "R_OFF", "Code is Disabled" } })
         {
             Run("type " + Redeem + "/Input " + refused[0], "click " + Redeem + "/Submit");
-            Assert.Equal(refused[1], status.text);
+            Assert.Equal(refused[1], Text(Status));
         }
         Assert.Equal(0f, DataManager.player.TotalKeys);
 
         Run("type " + Redeem + "/Input R_KEYS", "click " + Redeem + "/Submit", "wait 1");
-        Assert.Equal("Success!", status.text);
+        Assert.Equal("Success!", Text(Status));
+        Assert.False(Shown(Redeem));
         Assert.Equal("Added 5Keys!", Text(News));
-        Run("send PromoManager CheckCode R_KEYS", "wait 1");
-        Assert.Equal(5f, DataManager.player.TotalKeys);
+        Run("click UI Root/PanelOptions/ButtonRedeemCode");
+        Assert.Equal("", Text(Status));
+        Run("type " + Redeem + "/Input R_MORE", "click " + Redeem + "/Submit", "send PromoManager CheckCode R_KEYS", "wait 1");
+        Assert.Equal("Success!", Text(Status));
+        Assert.Equal(7f, DataManager.player.TotalKeys);
     }
 
     [Fact]
