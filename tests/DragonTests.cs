@@ -89,6 +89,8 @@ public class DragonTests : GameTest
         Assert.Equal("Moss", Text("UI Root/PanelShopUpgrade/Title"));
         Assert.InRange(float.Parse(Text(Large), NumberStyles.AllowThousands, CultureInfo.InvariantCulture), 999990f, 1000100f);
         Assert.Equal("1 Per Second", Text(Small));
+        SwitchTo(1);
+        Assert.Equal("0 Per Second", Text(Small));
     }
 
     [Fact]

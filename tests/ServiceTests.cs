@@ -115,14 +115,20 @@ public class ServiceTests : GameTest, IClassFixture<PromoServerFixture>
     }
 
     [Fact]
-    public void YoutubePromoPlaysVideoButDesktopReturnAddsNoKeys()
+    public void YoutubePromoPlaysVideoAndAndroidReturnAddsKeysOnce()
     {
         Start();
         Run("click UI Root/MenuButtons/ButtonBuySpecial", "click " + Special + "ButtonYoutubePromo", "wait 1");
         Assert.Equal("https://www.youtube.com/embed/dragons01?autoplay=1&vq=hd720", Engine.PlayedMovies.Last());
-        Run("pause", "resume");
-        Assert.Equal(new[] { "https://apps.example/app/id000000001" }, Engine.OpenedUrls);
-        Assert.Equal(0f, DataManager.player.TotalKeys);
-        Assert.Equal("Watch our trailer (3 keys)", Text(Special + "ButtonYoutubePromo/Label"));
+        Run("pause", "resume", "wait 1");
+        Assert.Equal(new[] { "https://play.example/store/apps/details?id=com.example.dragons" }, Engine.OpenedUrls);
+        Assert.Equal("Added 3 Keys!", Text(News));
+        Assert.Equal("Watch our trailer (Done!)", Text(Special + "ButtonYoutubePromo/Label"));
+        Assert.False(Shown("UI Root/PanelModalLoader"));
+        Assert.Equal(3.0, Rows("select TotalKeys from CorePlayerDefinition")[0][0]);
+
+        Run("click " + Special + "ButtonYoutubePromo", "wait 1", "pause", "resume", "wait 1");
+        Assert.Equal(3, Engine.PlayedMovies.Count);
+        Assert.Equal(3f, DataManager.player.TotalKeys);
     }
 }

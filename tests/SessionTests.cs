@@ -134,7 +134,7 @@ public class SessionTests : GameTest
         Run("click " + Options + "ButtonCheatGems", "click " + Options + "ButtonCheatKeys", "wait 1");
         Assert.Equal("1,000,000", Text("UI Root/HUD/LargeGemLabel"));
         Assert.Equal(1000000.0, Rows("select TotalGemsOwned from CoreDragonDefinition")[0][0]);
-        Assert.Equal(10f, DataManager.player.TotalKeys);
+        Assert.Equal(10.0, Rows("select TotalKeys from CorePlayerDefinition")[0][0]);
     }
 
     [Fact]

@@ -132,7 +132,10 @@ public class DragonSelection : MonoBehaviour
         DataManager.player.LoadSwitchedDragonStats(ID);
         EventManager.RevealDragon();
         float gpstotal = DataManager.player.ReturnCurrentDragonGPS();
-        EventManager.ui_UpdateSmallLabel(UIManager.FormatLargeNumber((float)System.Math.Round(gpstotal, 2), true) + " Per Second");
+        if (gpstotal <= 0.1f)
+          EventManager.ui_UpdateSmallLabel("0 Per Second");
+        else
+          EventManager.ui_UpdateSmallLabel(UIManager.FormatLargeNumber((float)System.Math.Round(gpstotal, 2), true) + " Per Second");
       }
     }
 }

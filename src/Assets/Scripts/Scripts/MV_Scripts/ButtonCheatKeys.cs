@@ -4,7 +4,7 @@ using Dragons.Definitions;
 public class ButtonCheatKeys : MonoBehaviour {
 	void OnClick()
     {
-        DataManager.player.TotalKeys += 10;
+        DataManager.player.UpdateKeyInventory(UpdateMathType.Plus, 10);
         EventManager.NewsFlash("CHEATER!! Added 10 Keys.");
     }
 }
