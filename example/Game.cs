@@ -37,7 +37,7 @@ public class Game
 
     public string Command(string line)
     {
-        try { return run(line); } catch (ArgumentException e) { return e.Message + "\n"; }
+        try { return run(line); } catch (Exception e) when (e is ArgumentException || e is FormatException) { return e.Message + "\n"; }
     }
 
     string run(string line)

@@ -21,5 +21,8 @@ public class StartTests : GameTest
         Assert.Empty(UnityEngine.Engine.PlayedMovies);
         Assert.Equal("2", Text("UI Root/HUD/LargeGemLabel"));
         Assert.Single(Rows("select * from CoreDragonDefinition"));
+
+        Assert.Equal(2, Run("wait", "click UI Root/HUD#x/LargeGemLabel").Split("correct format").Length - 1);
+        Assert.False(Game.Ended);
     }
 }
