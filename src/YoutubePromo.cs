@@ -78,9 +78,9 @@ public class YoutubePromo : MonoBehaviour
 			}else{
 				string link = MarketLinkApple;
 				isWatching = false;
+				isUrl = true;
 				#if UNITY_ANDROID
 				link = MarketLinkGoogle;
-				isUrl = true;
 				#endif
 				Application.OpenURL(link);
 			}

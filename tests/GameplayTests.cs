@@ -34,6 +34,8 @@ public class GameplayTests : GameTest
         Run("click 01Dragon/Egg");
         Assert.Contains("/ClickedLabel(Clone): +1\n", Game.Screen());
         Assert.Equal(1f, Moss.TotalGemsOwned);
+        Assert.Equal(1f, DataManager.player.TotalCurrentGems);
+        Assert.Equal(1.0, Rows("select LifetimeGemsOwned from CoreDragonDefinition where ID = 1")[0][0]);
         Assert.True(DataManager.DynData.LavaCurrentPosition > lava);
         Assert.Equal(0.0033f, Game.Find("UI Root/HUD/PowerMeter").GetComponent<UITexture>().fillAmount, 4);
 
@@ -112,9 +114,10 @@ public class GameplayTests : GameTest
         for (int i = 0; i < 600 && !DataManager.player.inSpecialDrop; i++)
             Run("click 01Dragon/Egg");
         Run("wait 2");
-        float gems = Moss.TotalGemsOwned;
+        float gems = Moss.TotalGemsOwned, total = DataManager.player.TotalCurrentGems;
         Run("click GamePlayManager/SpecialTop/SpecialDropEarth(Clone)");
         Assert.Equal(gems + 10f, Moss.TotalGemsOwned);
+        Assert.Equal(total + 10f, DataManager.player.TotalCurrentGems);
         Assert.Contains("/ClickedBonusLabel(Clone): +10\n", Game.Screen());
         for (int i = 0; i < 2000 && !Shown(Key); i++)
             Run(DataManager.player.inSpecialDrop ? "wait 0.05" : "click 01Dragon/Egg");

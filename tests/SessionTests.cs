@@ -163,6 +163,17 @@ public class SessionTests : GameTest
         Assert.False(Shown(Options + "ButtonRestoreOldGame"));
     }
 
+    [Fact]
+    public void OldSaveWithoutTimesStartsTheClocksNow()
+    {
+        WriteOldSave(OldMoss);
+        string save = Path.Combine(SaveFolder, "GameState.data");
+        File.WriteAllText(save, File.ReadAllText(save).Replace("2020-01-01", "").Replace("2019-06-01", ""));
+        Start();
+        object[] times = Rows("select TimeLastPlayed, TimeStarted from CorePlayerDefinition")[0];
+        Assert.All(times, t => Assert.InRange(long.Parse((string)t), DateTime.UtcNow.AddMinutes(-5).Ticks, DateTime.UtcNow.Ticks));
+    }
+
     [Theory]
     [InlineData("0.5", true, true)]
     [InlineData("0", false, true)]

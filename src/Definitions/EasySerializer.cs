@@ -23,7 +23,7 @@ public class EasySerializer
         SetEnvironmentVariables();
 
         // Open a stream for secure, efficient binary write operations
-        Stream writeStream = File.Open(filePath, FileMode.Create);
+        using Stream writeStream = File.Open(filePath, FileMode.Create);
         // Spawn a binary formatter, the thing that performs the auto-magic
         BinaryFormatter binaryFormatter = new BinaryFormatter();
 
@@ -55,7 +55,7 @@ public class EasySerializer
         Stream readStream = null;
         try 
         {
-            readStream = File.Open(filePath, FileMode.Open);
+            readStream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
         catch (FileNotFoundException)
         {
@@ -67,7 +67,9 @@ public class EasySerializer
         binaryFormatter.Binder = new VersionDeserializationBinder();
 
         // Give the data from the stream to the binary formatter for processing
-        object data = binaryFormatter.Deserialize(readStream);
+        object data;
+        using (readStream)
+            data = binaryFormatter.Deserialize(readStream);
 
         // Cleanup the leftovers, and return the result
         readStream.Close();
@@ -95,7 +97,9 @@ public sealed class VersionDeserializationBinder : SerializationBinder
             assemblyName = Assembly.GetExecutingAssembly().FullName;
 
             // The following line of code returns the type. 
-            typeToDeserialize = Type.GetType(String.Format("{0}, {1}", typeName, assemblyName));
+            typeToDeserialize = Type.GetType(String.Format("{0}, {1}", typeName, assemblyName)) ?? Type.GetType(typeName);
+            if (typeToDeserialize == null || !isSaveType(typeToDeserialize))
+                throw new SerializationException("Type not allowed in a save file: " + typeName);
 
             return typeToDeserialize;
         }
@@ -104,7 +108,14 @@ public sealed class VersionDeserializationBinder : SerializationBinder
         return null;
     }
 
-
+    static bool isSaveType(Type type)
+    {
+        if (type.IsArray)
+            return isSaveType(type.GetElementType());
+        if (type.IsGenericType)
+            return type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && type.GetGenericArguments().All(isSaveType);
+        return type.Assembly == typeof(VersionDeserializationBinder).Assembly || type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime);
+    }
 }
 
 

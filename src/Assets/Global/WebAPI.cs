@@ -92,7 +92,8 @@ public static class WebAPI
 	
 	public static string GetFBPictureURL(string facebookID, int? width = null, int? height = null, string type = null)
     {
-		string pictureURL = "https://graph.facebook.com/" + facebookID + "/picture";
+		string query = (width != null ? "&width=" + width : "") + (height != null ? "&height=" + height : "") + (type != null ? "&type=" + type : "");
+		string pictureURL = "https://graph.facebook.com/" + facebookID + "/picture" + (query.Length > 0 ? "?" + query.Substring(1) : "");
 		Debug.Log("PICTURE URL? " + pictureURL);
 		return pictureURL;
     }

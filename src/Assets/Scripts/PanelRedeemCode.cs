@@ -87,6 +87,7 @@ public class PanelRedeemCode : MonoBehaviour {
         catch (Exception e)
         {
             Debug.LogError("<<<<<<<------ REQUEST Exception error: " + e.Message + "\n" + e.StackTrace);
+            statusLabel.text = "Request Error";
         }
     }//end
 

@@ -77,6 +77,8 @@ public class StoryManager : MonoBehaviour {
         
         for(int i = 0;i<AllStories.StoryList.Count;i++)
         {
+        	if(i >= storydata.StoryList.Count)
+        		storydata.StoryList.Add("0");
         	string readstatus = storydata.StoryList[i];
         	
         	AllStories.StoryList[i].Locked = readstatus=="0" ? true : false;

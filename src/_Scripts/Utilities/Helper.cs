@@ -60,6 +60,8 @@ public class Helper {
     	{
     		case Dragons.Definitions.DragonPhase.Egg:
 				return Dragons.Definitions.DragonPhase.EggCrack;
+			case Dragons.Definitions.DragonPhase.EggCrack:
+				return Dragons.Definitions.DragonPhase.Young;
 			case Dragons.Definitions.DragonPhase.Young:
 				return Dragons.Definitions.DragonPhase.Adult;
 			case Dragons.Definitions.DragonPhase.Adult:

@@ -643,7 +643,6 @@ namespace Dragons.Logic
 				val = 10;
 			}
 			
-			TotalCurrentGems += val;
 			AddValueToCurrentDragon (val);			
 		}
 
@@ -685,8 +684,6 @@ namespace Dragons.Logic
 			_click += Mathf.Round (DragonsOwned [dindex].GPS * .005f);
 
 			DragonsOwned [dindex].LifeTimeClicks += 1;
-			DragonsOwned [dindex].LifetimeGemsOwned += _click;
-			TotalCurrentGems += _click;
 			ProductionClickValue += _click;
 			
 			adjustlava (true);
@@ -1005,6 +1002,7 @@ namespace Dragons.Logic
 					//upgrade exists, just increment it
 					int mainindex = (int)DataManager.UpgradeLookup [upgrade.ID];
 					DataManager.CoreData.Upgrades [mainindex].QuantityOwned += 1;
+					DataManager.CoreData.Upgrades [mainindex].CurrentCost = Mathf.Round (DataManager.CoreData.Upgrades [mainindex].CurrentCost * DataManager.CoreData.Upgrades [mainindex].ExpRamp);
 
 					if (DataManager.CoreData.Upgrades [mainindex].QuantityOwned >= DataManager.CoreData.Upgrades [mainindex].QuantityMax
 					    && DataManager.CoreData.Upgrades [mainindex].QuantityMax != 0) {

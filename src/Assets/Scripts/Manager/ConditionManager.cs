@@ -66,7 +66,7 @@ public class ConditionManager : MonoBehaviour {
             }
             if (any_conditions_exist)
             {
-                unMetConditions = DataManager.CoreData.Conditions;
+                unMetConditions = DataManager.CoreData.Conditions.FindAll(x => !x.ConditionMet);
                 break;
             }
         }

@@ -41,8 +41,8 @@ namespace Dragons.Definitions
             DateTime startTime = DateTime.UtcNow;
             bool parsedStart = DateTime.TryParse(p.TimeStarted, out startTime);
             
-            TimeLastPlayed = playedTime.Ticks;
-            TimeStarted = startTime.Ticks;
+            TimeLastPlayed = parsedLastPlayed ? playedTime.Ticks : DateTime.UtcNow.Ticks;
+            TimeStarted = parsedStart ? startTime.Ticks : DateTime.UtcNow.Ticks;
             
             Conditions = p.Conditions;
             
