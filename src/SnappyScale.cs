@@ -13,11 +13,11 @@ public class SnappyScale : MonoBehaviour
     {
         if (ispressed)
         {
-            gameObject.transform.localScale = new Vector3(.9f, .9f, 1);
+            gameObject.transform.localScale = new Vector3(.9f * initScale.x, .9f * initScale.y, initScale.z);
         }
         else
         {
-            gameObject.transform.localScale = new Vector3(1f, 1f, 1);
+            gameObject.transform.localScale = initScale;
         }
     }
 }

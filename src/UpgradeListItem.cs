@@ -685,7 +685,7 @@ public class UpgradeListItem : MonoBehaviour
                         enableGem(GreenGem);
                         break;
                     case Dragons.Definitions.DragonType.Ice:
-                        enableGem(EnergyGem);
+                        enableGem(IceGem);
                         break;
                     case Dragons.Definitions.DragonType.Lava:
                         enableGem(LavaGem);
@@ -717,7 +717,7 @@ public class UpgradeListItem : MonoBehaviour
         enableGem(FireGem, false);
         enableGem(GoldGem, false);
         enableGem(GreenGem, false);
-        enableGem(EnergyGem, false);
+        enableGem(IceGem, false);
         enableGem(LavaGem, false);
         enableGem(SlimeGem, false);
         enableGem(SmokeGem, false);

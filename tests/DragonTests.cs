@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Dragons.Definitions;
 using Dragons.Logic;
 using UnityEngine;
@@ -55,6 +57,7 @@ public class DragonTests : GameTest
     public void HatchUpgradeCracksEggTapsHatchYoungAndEvolveMakesAdult()
     {
         Start();
+        Game.Find("UI Root/PanelShopUpgrade").GetComponent<ShopUpgrade>().upgradeTypes.Add(UpgradeType.Special);
         Run(CheatGems, OpenShop, "wait 1", Item(100), "wait 1");
         Assert.Equal(DragonPhase.EggCrack, Player.ReturnCurrentDragonPhase());
         Assert.Equal("Click to Hatch!", Text(Large));
@@ -72,6 +75,11 @@ public class DragonTests : GameTest
         Assert.True(Shown("01Dragon/DragonC") && !Shown("01Dragon/DragonB"));
         Assert.Equal("Your dragon grows into an adult!", Text(News));
         Assert.Equal((long)DragonPhase.Adult, Rows("select Phase from CoreDragonDefinition where ID=1")[0][0]);
+        Transform grid = Game.Find("UI Root/PanelShopUpgrade/Scroll/Grid").transform;
+        List<int> shown = Enumerable.Range(0, grid.childCount).Select(grid.GetChild)
+            .Where(c => c.gameObject.activeSelf && c.GetComponent<UpgradeListItem>() != null).Select(c => c.GetComponent<UpgradeListItem>().item.ID).ToList();
+        Assert.NotEmpty(shown);
+        Assert.Equal(shown.Distinct().Count(), shown.Count);
     }
 
     [Fact]
@@ -150,6 +158,12 @@ public class DragonTests : GameTest
             Assert.Equal("Moss", Text("UI Root/PanelOverlay/DragonStats/LabelName"));
             Assert.Matches(@"^Green Dragon\n\nGems Per Second: 0\nGem Type: Green\nTotal Clicks: 3\nTime Since Started: \d+ sec\nCurrent Session: \d+ sec\n\nGreen Dragon Lore:$",
                 Text("UI Root/PanelOverlay/DragonStats/LabelStats"));
+
+            Game.Quit();
+            Rows("update CorePlayerDefinition set TimeStarted = '" + DateTime.UtcNow.AddDays(-2).Ticks + "'");
+            Start();
+            Run("click UI Root/MenuButtons/ButtonStats", "wait 1");
+            Assert.Contains("Time Since Started: 48 hours\n", Text("UI Root/PanelOverlay/DragonStats/LabelStats"));
         }
         finally
         {

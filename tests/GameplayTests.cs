@@ -43,6 +43,7 @@ public class GameplayTests : GameTest
         string screen = Run("wait 0.2", "screen");
         Assert.Contains("/ClickedBonusLabel(Clone): Click Boost!", screen);
         Assert.Contains("/ClickedLabel(Clone): +1.5\n", screen);
+        Assert.DoesNotContain("(Clone)(Clone)", screen);
         Assert.Equal(7f, Moss.TotalGemsOwned);
         Assert.Equal("7", Text("UI Root/HUD/LargeGemLabel"));
         Assert.Equal(7.0, Rows("select TotalGemsOwned from CoreDragonDefinition where ID = 1")[0][0]);

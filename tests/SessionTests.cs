@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Dragons.Definitions;
 using UnityEngine;
 using Xunit;
@@ -66,12 +67,16 @@ public class SessionTests : GameTest
     public void ResetAllDataAndPanicButtonBothStartAfresh()
     {
         Start();
+        for (int i = 0; i < 600 && !DataManager.player.inSpecialDrop; i++)
+            Run("click 01Dragon/Egg");
         Run("click " + Options + "ButtonCheatGems", "wait 1", "click UI Root/MenuButtons/ButtonReset", "wait 1");
         Assert.Equal("Are you sure you want to reset ALL data?", Text("UI Root/PanelModalConfirm/Message"));
         Run("click UI Root/PanelModalConfirm/Yes", "wait 3");
         Assert.Equal("0", Text("UI Root/HUD/LargeGemLabel"));
         Assert.Equal(0.0, Rows("select TotalGemsOwned from CoreDragonDefinition")[0][0]);
         Assert.Equal(2, Engine.PlayedMovies.Count);
+        Delegate dropHandlers = (Delegate)typeof(EventManager).GetField("gp_changeGemEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        Assert.DoesNotContain(dropHandlers?.GetInvocationList() ?? new Delegate[0], h => h.Target is UnityEngine.Object o && !o);
 
         Run("click " + Options + "ButtonCheatGems", "wait 1", "click " + Options + "ButtonPanic", "wait 3");
         Assert.Equal(0f, Gems);
@@ -103,6 +108,8 @@ public class SessionTests : GameTest
         Run("click UI Root/PanelModalConfirm/No");
         Assert.False(Shown("UI Root/PanelModalConfirm"));
         Assert.False(Game.Ended);
+        Run("click UI Root/MenuButtons/ButtonBuy", "wait 1", "click UI Root/MenuButtons/ButtonCloseAll", "wait 1", "click UI Root/MenuButtons/ButtonBuy", "wait 1");
+        Assert.Equal(-360f, Game.Find("UI Root/PanelShopUpgrade").transform.localPosition.y);
         Run("key Escape", "click UI Root/PanelModalConfirm/Yes");
         Assert.True(Game.Ended);
     }

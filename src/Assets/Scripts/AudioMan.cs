@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public enum TrackType
@@ -55,7 +56,14 @@ public class AudioMan : MonoBehaviour
 		AudioTrack track;
 		if (DataManager.Options.SoundEnabled && tracks.TryGetValue(name, out track))
 		{
-			source.PlayOneShot(track.Clip, track.Volume);
+			StartCoroutine(playAfter(track, delay));
 		}
+	}
+
+	IEnumerator playAfter(AudioTrack track, float delay)
+	{
+		if (delay > 0f)
+			yield return new WaitForSeconds(delay);
+		source.PlayOneShot(track.Clip, track.Volume);
 	}
 }

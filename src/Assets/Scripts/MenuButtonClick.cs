@@ -113,6 +113,7 @@ public class MenuButtonClick : MonoBehaviour {
 				EventManager.ui_Toggle(menuClick.ToString().ToLower());
                 menuStatus = new List<int>(new int[] { 0, 0, 0, 0, 0, 0 });
                 setUIStatus(menuStatus);
+				currentType			=	MenuButtonClick.menuType.CloseWindows;
 				uiMenuManager.IsUp		=	false;
 				break;
 				

@@ -38,7 +38,7 @@ public class NewsTicker : MonoBehaviour {
 	void newsFlash (string message)
 	{
 		lastMessage = message;
-		iTween.Stop();
+		iTween.Stop(NewsFlash);
 		NewsFlash.transform.localScale = NewsScale;
 		LabelNewsFlash.text = message;
 		Invoke("PunchIt",0.1f);

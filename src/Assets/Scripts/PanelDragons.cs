@@ -44,6 +44,7 @@ public class PanelDragons : MonoBehaviour {
         }
 
         addBlanks();
+        rendered = true;
         StartCoroutine("MenuHack");
     }
 
@@ -60,6 +61,5 @@ public class PanelDragons : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.5f);
         PanelGrid.SetActive(true);
-        rendered = true;
     }
 }

@@ -17,7 +17,7 @@ public class PlatformManager : MonoBehaviour {
 	void Start () {
 	
 		//assign the game object
-		 ACTIVE_GAMEOBJECT = AndroidGameObject;
+		 ACTIVE_GAMEOBJECT = Application.platform == RuntimePlatform.IPhonePlayer ? IOSGameObject : AndroidGameObject;
 		
 		if(ACTIVE_GAMEOBJECT!=null)
 		{

@@ -24,6 +24,7 @@ public class PunchClick : MonoBehaviour {
 	{
 		if(!isClicked)
 		{
+				isClicked			=	true;
 				iTween.ScaleTo(this.gameObject,iTween.Hash("scale",PunchEffect,"time",PunchTime,"easetype","linear","oncomplete","movedTo"));
 		}
 	}

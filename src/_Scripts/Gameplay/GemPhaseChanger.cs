@@ -22,6 +22,7 @@ public class GemPhaseChanger : MonoBehaviour {
 	private void OnDisable() {
 		EventManager.ui_ToggleEvent	-= new EventManager.ui_toggle(menuToggle);
 		EventManager.gp_changeGemEvent -= new EventManager.gp_changeGem(transitionStarted);
+		EventManager.gp_transitionCompleteEvent -= new EventManager.gp_transitionComplete(checkOverlayVisibility);
 	}
 	
 	// Update is called once per frame
@@ -118,6 +119,7 @@ public class GemPhaseChanger : MonoBehaviour {
 			break;
 		}
 		
+		EventManager.gp_transitionCompleteEvent -= new EventManager.gp_transitionComplete(checkOverlayVisibility);
 		if (dphase == DragonPhase.Locked)
 			EventManager.gp_transitionCompleteEvent += new EventManager.gp_transitionComplete(checkOverlayVisibility);
 		

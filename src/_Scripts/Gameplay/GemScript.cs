@@ -32,7 +32,7 @@ public class GemScript : MonoBehaviour {
 		}
 		else
 		{
-			if(Physics.Raycast(UICamera.transform.position,
+			if(Physics.Raycast(UICamera.ScreenToWorldPoint(Input.mousePosition),
 			                   UICamera.transform.forward,out hit,1000))
 			{
 				clickPoint = hit.point;

@@ -71,6 +71,7 @@ public class EggCrack : MonoBehaviour
             if (cracked)
             {
                 showcrack(currentindex);
+                currentindex++;
             }
             else
             {

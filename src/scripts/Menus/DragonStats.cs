@@ -34,14 +34,14 @@ public class DragonStats : MonoBehaviour
           labelStats.text += "Gem Type: " + temp.DType.ToString() + "\n";
           labelStats.text += "Total Clicks: " + temp.LifeTimeClicks + "\n";
 
-          float hours = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Hours);
+          float hours = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).TotalHours);
           float minutes = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Minutes);
           float seconds = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds);
 
           if (hours > 0)
           {
               var s = hours > 1 ? "hours" : "hour";
-            labelStats.text += "Time Since Started: " + Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Hours) + " " + s + "\n";
+            labelStats.text += "Time Since Started: " + Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).TotalHours) + " " + s + "\n";
           }
           else if (minutes > 0)
           {
@@ -52,13 +52,13 @@ public class DragonStats : MonoBehaviour
             labelStats.text += "Time Since Started: " + Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds) + " sec\n";
           }
 
-          hours = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Hours);
+          hours = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).TotalHours);
           minutes = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Minutes);
           seconds = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Seconds);
           if (hours > 0)
           {
               var s = hours > 1 ? "hours" : "hour";
-            labelStats.text += "Current Session: " + Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Hours) + " " + s + "\n\n";
+            labelStats.text += "Current Session: " + Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).TotalHours) + " " + s + "\n\n";
 
           }
           else if (minutes > 0)

@@ -143,6 +143,11 @@ public class GamePlayManager : MonoBehaviour {
 		EventManager.gp_specialclickEvent-= new EventManager.gp_specialclick(addSpecialClick);
 	}
 	
+	void OnDestroy()
+	{
+		EventManager.gp_transitionCompleteEvent-= new EventManager.gp_transitionComplete(Recalculate);
+	}
+	
 	IEnumerator LoadAtEnd()
 	{
 		yield return new WaitForEndOfFrame();
@@ -279,7 +284,7 @@ public class GamePlayManager : MonoBehaviour {
 		
 		while(t<0.05)
 		{
-			CurrentLava.transform.localPosition = new Vector3(CurrentLava.transform.localPosition.x,Mathf.Lerp(start,end,t),CurrentLava.transform.localPosition.z);
+			CurrentLava.transform.localPosition = new Vector3(CurrentLava.transform.localPosition.x,Mathf.Lerp(start,end,t/adjustedtime),CurrentLava.transform.localPosition.z);
 			t+=Time.deltaTime;
 			yield return null;
 		}

@@ -274,7 +274,7 @@ public class TransitionManager : MonoBehaviour {
 	
 	public void WipeTransistions(){
 		foreach(Transition trans in Transitions){
-			trans.name = "INACTIVE";
+			trans.TransitionName = "INACTIVE";
 		}
 		Transitions.Clear();
 	}

@@ -79,8 +79,6 @@ public class UIManager : MonoBehaviour {
 		tp.enabled = true;
 		
 		gemLabel.SetActive(true);
-		
-		NGUITools.AddChild(labelParent.gameObject, gemLabel);
 	}
 	void _spawnBonusLabel(string s, Vector3 location, bool spawnDelay = false){
 		if(!bonusEnabled){return;}
@@ -102,7 +100,6 @@ public class UIManager : MonoBehaviour {
 		
 		gemLabel.SetActive(true);
 		
-		NGUITools.AddChild(labelParent.gameObject, gemLabel);
 			if(s.IndexOf("Boost") > -1){
 				AudioMan.GetInstance().play("Upgrade_Buy");
 			}else{
@@ -207,14 +204,14 @@ public class UIManager : MonoBehaviour {
 				fString = truncate ? "NN" : "Nonillion" ;
 				fTest = true;
 			}
-			if(f >= 1e33f && f < 1e36f && !fTest){
+			if(f >= 1e33f && !fTest){
 				fVal = f / 1e33f;
 				fString = truncate ? "DC" : "Decillion" ;
 				fTest = true;
 			}
 			strFormat = fVal.ToString("#.##0") + " " + fString;
 		}else{
-			strFormat = f.ToString("#,#.##");
+			strFormat = f.ToString("#,0.##");
 		}
 		return strFormat;
 	}

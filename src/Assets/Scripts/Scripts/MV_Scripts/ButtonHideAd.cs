@@ -12,7 +12,7 @@ public class ButtonHideAd : MonoBehaviour
     private static bool isHidden = false;
 
 	void OnEnable () {
-        if (!DataManager.Options.ShowAds && !isHidden)
+        if (!DataManager.Options.ShowAds)
         {
             hideTheAds();
         }

@@ -75,6 +75,7 @@ public class uiMenuManager : MonoBehaviour {
 			if(Menus[i].GetComponent<uiOverlay>().UIPanelToUse == screen){
 				if(show){
 					showing++;
+					Menus[i].SetActive(true);
 				}
 				if(Menus[i].GetComponent<SpringPosition>() != null){
 					Menus[i].GetComponent<SpringPosition>().target = show ? new Vector3(0f, -360f, 0f) : new Vector3(0f, -1036f, 0f);

@@ -509,7 +509,7 @@ public class ShopUpgrade : MonoBehaviour
 
 	void onTransitionComplete()
 	{
-		DragonDefinition dragon = DataManager.player.ReturnOwnedDragon(DataManager.player.CurrentDragon);
+		dragon = DataManager.player.ReturnOwnedDragon(DataManager.player.CurrentDragon);
 		loadNewPanelObjects(DataManager.player.ReturnOwnedDragon(DataManager.player.CurrentDragon).Phase, false);
 		
 	}
@@ -521,7 +521,7 @@ public class ShopUpgrade : MonoBehaviour
 
 		for (int i = 0; i < upgradeTypes.Count; i++)
 		{
-			List<UpgradeDefinition> result = player.ReturnAllUpgrades(dragon.DType, true);
+			List<UpgradeDefinition> result = player.ReturnAllUpgrades(dragon.DType, true).FindAll(x => !items.Contains(x));
 
 			if (result.Count > 0)
 			{

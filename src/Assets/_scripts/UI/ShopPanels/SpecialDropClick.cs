@@ -76,5 +76,10 @@ public class SpecialDropClick : MonoBehaviour {
 		StartCoroutine("killObject");
     }
 
+	void OnDestroy()
+	{
+		EventManager.gp_changeGemEvent -= KillDrops;
+	}
+
 
 }

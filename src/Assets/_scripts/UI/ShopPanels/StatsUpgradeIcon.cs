@@ -21,7 +21,7 @@ public class ItemIconData
 			i.ID = u.ID;
 			i.IconName = u.Icon;
 			i.Owned = u.QuantityOwned > 0;
-			i.Locked = u.UStatus == UpgradeStatus.Available;
+			i.Locked = u.Locked;
 			i.uDefinition = u;
 			i.UStatus = u.UStatus;
 			if (u.AffectUpgradeID > 0)
@@ -58,7 +58,7 @@ public class ItemIconData
 		Name = uDefinition.Name;
 		Owned = uDefinition.QuantityOwned > 0;
 		Debug.Log("Updating " + Name + " Owned? " + Owned + " " + uDefinition.QuantityOwned);
-		Locked = uDefinition.UStatus == UpgradeStatus.Available;
+		Locked = uDefinition.Locked;
 		UStatus = uDefinition.UStatus;
 
 	}
