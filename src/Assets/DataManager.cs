@@ -637,7 +637,7 @@ public class DataManager : MonoBehaviour {
 			gpo = player.ResumedDragonGPO(numSeconds);
 		}
 		else{
-			float numSeconds = ((float)OfflineTime * 60f * 60f);
+			float numSeconds = OfflineTime * 60f * 60f;
 			gpo = player.ResumedDragonGPO(numSeconds);
 		}
 		yield return null;

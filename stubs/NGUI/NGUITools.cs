@@ -6,7 +6,7 @@ public static class NGUITools
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         if (prefab == null) return null;
-        GameObject go = (GameObject)Object.Instantiate(prefab);
+        GameObject go = Object.Instantiate(prefab);
         if (parent == null) return go;
         Transform source = prefab.transform;
         Transform t = go.transform;

@@ -35,8 +35,8 @@ public class DragonStats : MonoBehaviour
           labelStats.text += "Total Clicks: " + temp.LifeTimeClicks + "\n";
 
           float hours = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).TotalHours);
-          float minutes = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Minutes);
-          float seconds = Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds);
+          float minutes = Mathf.Floor(Helper.getElapsedTime(DataManager.player.GetTimeStarted).Minutes);
+          float seconds = Mathf.Floor(Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds);
 
           if (hours > 0)
           {
@@ -45,16 +45,16 @@ public class DragonStats : MonoBehaviour
           }
           else if (minutes > 0)
           {
-            labelStats.text += "Time Since Started: " + Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Minutes) + " min\n";
+            labelStats.text += "Time Since Started: " + Mathf.Floor(Helper.getElapsedTime(DataManager.player.GetTimeStarted).Minutes) + " min\n";
           }
           else
           {
-            labelStats.text += "Time Since Started: " + Mathf.Floor((float)Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds) + " sec\n";
+            labelStats.text += "Time Since Started: " + Mathf.Floor(Helper.getElapsedTime(DataManager.player.GetTimeStarted).Seconds) + " sec\n";
           }
 
           hours = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).TotalHours);
-          minutes = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Minutes);
-          seconds = Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Seconds);
+          minutes = Mathf.Floor(Helper.getElapsedTime(GamePlayManager.SessionStartTime).Minutes);
+          seconds = Mathf.Floor(Helper.getElapsedTime(GamePlayManager.SessionStartTime).Seconds);
           if (hours > 0)
           {
               var s = hours > 1 ? "hours" : "hour";
@@ -63,11 +63,11 @@ public class DragonStats : MonoBehaviour
           }
           else if (minutes > 0)
           {
-            labelStats.text += "Current Session: " + Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Minutes) + " min\n\n";
+            labelStats.text += "Current Session: " + Mathf.Floor(Helper.getElapsedTime(GamePlayManager.SessionStartTime).Minutes) + " min\n\n";
           }
           else
           {
-            labelStats.text += "Current Session: " + Mathf.Floor((float)Helper.getElapsedTime(GamePlayManager.SessionStartTime).Seconds) + " sec\n\n";
+            labelStats.text += "Current Session: " + Mathf.Floor(Helper.getElapsedTime(GamePlayManager.SessionStartTime).Seconds) + " sec\n\n";
           }
           labelStats.text += temp.DType + " Dragon Lore:";
             labelDesc.text = temp.description;

@@ -220,7 +220,7 @@ public class ShopUpgrade : MonoBehaviour
                     {
 						if (spclist.Count > 0)
 						{
-							item = (GameObject)spclist[0];
+							item = spclist[0];
 							item.layer = this.listSpecialItem.layer;
 							item.transform.parent = PanelGrid.transform;
 							item.transform.localPosition = Vector3.zero;
@@ -236,7 +236,7 @@ public class ShopUpgrade : MonoBehaviour
                     {
 						if (clicklist.Count > 0)
 						{
-							item = (GameObject)clicklist[0];
+							item = clicklist[0];
 							item.layer = this.listClickGPO.layer;
 							item.transform.parent = PanelGrid.transform;
 							item.transform.localPosition = Vector3.zero;
@@ -252,7 +252,7 @@ public class ShopUpgrade : MonoBehaviour
                     {
 						if (upgradelist.Count > 0)
 						{
-							item = (GameObject)upgradelist[0];
+							item = upgradelist[0];
 							item.layer = this.listSpecialItem.layer;
 							item.transform.parent = PanelGrid.transform;
 							item.transform.localPosition = Vector3.zero;
@@ -296,7 +296,7 @@ public class ShopUpgrade : MonoBehaviour
 				GameObject item = null;
 				if (blanklist.Count > 0)
 				{
-					item = (GameObject)blanklist[0];
+					item = blanklist[0];
 					item.layer = this.blankItem.layer;
 					item.transform.parent = PanelGrid.transform;
 					item.transform.localPosition = Vector3.zero;
