@@ -65,8 +65,7 @@ public class DBManager : MonoBehaviour
 
     public static string Scrub(string s)
     {
-        string ns = s.Replace("'", string.Empty);
-        return ns;
+        return s.Replace("'", string.Empty);
     }
 
     #region Player Methods
@@ -530,14 +529,12 @@ public class DBManager : MonoBehaviour
     /// <returns>Bool as an int</returns>
     private int getB(bool b)
     {
-        int ib = (b) ? 1 : 0;
-        return ib;
+        return (b) ? 1 : 0;
     }
 
     public static bool GetB(int i)
     {
-        bool b = (i == 1) ? true : false;
-        return b;
+        return (i == 1) ? true : false;
     }
 
     private static void AddParameter(IDbCommand cmd, string name, object value)

@@ -30,7 +30,6 @@ public class PromoManager : MonoBehaviour {
 		yield return null;
 		Dragons.Security.ResetHash("<CHECK_HASH_KEY>");
 		string hashToUse = Dragons.Security.HashKey + "::~" + Convert.ToBase64String(Dragons.Security._saltBytes);
-		string methodToUse = "Check";
 		
 		WWW www = new WWW("http://promo.example/content/external/ConsumeDragonCode.aspx?code=" + WWW.EscapeURL(codetocheck) +  "&val=" + hashToUse + "&method=Check");
 		yield return www;
@@ -58,10 +57,8 @@ public class PromoManager : MonoBehaviour {
 	{
 		if(p.Status == "pass")
 		{
-			bool hasconsumed = true;
 			Dragons.Security.ResetHash("<CONSUME_HASH_KEY>");
 			string hashToUse = Dragons.Security.HashKey + "::~" + Convert.ToBase64String(Dragons.Security._saltBytes);
-			string methodToUse = "Consume";
 			WWW www = new WWW("http://promo.example/content/external/ConsumeDragonCode.aspx?code=" + WWW.EscapeURL(codetocheck) +  "&val=" + hashToUse + "&method=Consume");
 			yield return www;
 			

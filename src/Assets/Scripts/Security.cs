@@ -121,8 +121,7 @@ namespace Dragons
                 hashWithSaltBytes[hashBytes.Length + i] = saltBytes[i];
             }
 
-            string hashValue = Convert.ToBase64String(hashWithSaltBytes);
-            return hashValue;
+            return Convert.ToBase64String(hashWithSaltBytes);
         }
 
         //Verify the hashkey
@@ -178,9 +177,7 @@ namespace Dragons
             byte[] saltbytes;
             ReturnSalt(out saltbytes);
 
-            string newHash = ComputeHash(plaintext, "MD5", saltbytes);
-
-            return newHash;
+            return ComputeHash(plaintext, "MD5", saltbytes);
         }
     }
 }

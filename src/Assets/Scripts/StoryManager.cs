@@ -112,8 +112,7 @@ public class StoryManager : MonoBehaviour {
     public static StoryDefinition ReturnCurrentStory(int DragonID)
     {
         //find the selected index to pop
-        StoryDefinition s = StoryBuckets[DragonID][CurrentStoryIndex];
-        return s;
+        return StoryBuckets[DragonID][CurrentStoryIndex];
     }
     
     public static StoryDefinition ReturnNextStory(int DragonID)

@@ -90,8 +90,6 @@ public class Helper {
     
     public static TimeSpan getElapsedTime(DateTime since) {
 		DateTime utcNow = DateTime.Now.ToUniversalTime();
-		TimeSpan e = utcNow.Subtract(since.ToUniversalTime());
-    
-		return e;
+		return utcNow.Subtract(since.ToUniversalTime());
 	}
 }
