@@ -78,9 +78,9 @@ public class PromoManager : MonoBehaviour {
 				case "dragon":
 					DragonDefinition _dragon = DataManager.player.ReturnGamePlayDragon(p.ItemID);
 					
-					int ownedIndex1 = DataManager.player.DragonsOwned.FindIndex(x=>x.ID==_dragon.ID);
+					int ownedDragonIndex = DataManager.player.DragonsOwned.FindIndex(x=>x.ID==_dragon.ID);
 					
-					if(ownedIndex1<0)
+					if(ownedDragonIndex<0)
 					{
 						DataManager.player.UpdateKeyInventory(UpdateMathType.Plus,_dragon.KeyCost);
 						DataManager.player.PurchaseDragon(p.ItemID);
@@ -92,11 +92,11 @@ public class PromoManager : MonoBehaviour {
 					}
 					break;
 				case "upgrade":
-					int idx = DataManager.CoreData.Upgrades.FindIndex(x => x.ID== p.ItemID &&  x.QuantityOwned > 0);
-					int ownedindex = DataManager.CoreData.Upgrades.FindIndex(x => x.ID== p.ItemID);
-					if(idx<0)
+					int ownedUpgradeIndex = DataManager.CoreData.Upgrades.FindIndex(x => x.ID== p.ItemID &&  x.QuantityOwned > 0);
+					int upgradeIndex = DataManager.CoreData.Upgrades.FindIndex(x => x.ID== p.ItemID);
+					if(ownedUpgradeIndex<0)
 					{
-						UpgradeDefinition up = DataManager.CoreData.Upgrades[ownedindex];
+						UpgradeDefinition up = DataManager.CoreData.Upgrades[upgradeIndex];
 						DataManager.player.AddUpgrade(up);
 						Debug.Log ("[[[ Upgrade " + up.Name + " added ]]]");
 					}

@@ -118,19 +118,19 @@ public class StoryManager : MonoBehaviour {
     public static StoryDefinition ReturnNextStory(int DragonID)
     {
         //find the selected index
-        List<StoryDefinition> style = StoryBuckets[DragonID];
+        List<StoryDefinition> bucket = StoryBuckets[DragonID];
         int next = 0;
         if(NewStoryQueue!=-1)
         {
         	next=NewStoryQueue;
         	NewStoryQueue=-1;
         }
-        else if(CurrentStoryIndex < style.Count-1)
+        else if(CurrentStoryIndex < bucket.Count-1)
         {
             next = CurrentStoryIndex+1;
         }
         
-        StoryDefinition s = style[next];
+        StoryDefinition s = bucket[next];
         
         CurrentStoryIndex = next;
         return s;

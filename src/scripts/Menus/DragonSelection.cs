@@ -120,15 +120,15 @@ public class DragonSelection : MonoBehaviour
 
         DataManager.player.SetLastPlayed();
         SwitchDirection dir = SwitchDirection.previous;
-        int id = DataManager.player.GamePlayDragons.FindIndex(x => x.ID == ID);
-        if (id == -1) { return; }
+        int index = DataManager.player.GamePlayDragons.FindIndex(x => x.ID == ID);
+        if (index == -1) { return; }
 
-        if (DataManager.player.ListDragonIndex < id)
+        if (DataManager.player.ListDragonIndex < index)
         {
           dir = SwitchDirection.next;
         }
 
-        EventManager.gp_SwitchDragons(DataManager.player.CurrentDragon, id, dir);
+        EventManager.gp_SwitchDragons(DataManager.player.CurrentDragon, index, dir);
         DataManager.player.LoadSwitchedDragonStats(ID);
         EventManager.RevealDragon();
         float gpstotal = DataManager.player.ReturnCurrentDragonGPS();

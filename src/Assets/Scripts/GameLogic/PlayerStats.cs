@@ -547,7 +547,7 @@ namespace Dragons.Logic
 			                                                         DragonsOwned [OwnedDragonIndex].DType);
 			List<UpgradeSaves> _saves = UpgradesNormal.FindAll (x => x.DType == DragonsOwned [OwnedDragonIndex].DType);
 
-			int rInde = OwnedDragonIndex;
+			int dindex = OwnedDragonIndex;
 
 			for (int i=0; i<_upgrades.Count; i++) {
 				int gindex = DataManager.CoreData.Upgrades.FindIndex (x => x.ID == _upgrades [i].ID);
@@ -567,11 +567,11 @@ namespace Dragons.Logic
 				}
 			}
 			
-			DragonsOwned [rInde].GPO = 0f;
-			DragonsOwned [rInde].GPS = 0f;
+			DragonsOwned [dindex].GPO = 0f;
+			DragonsOwned [dindex].GPS = 0f;
 
 			TotalCurrentGems = 0;
-			DragonsOwned [rInde].TotalGemsOwned = 0;
+			DragonsOwned [dindex].TotalGemsOwned = 0;
 			
 		//Reset Power Meter Stuff
 			PowerBarFill = 0f;
@@ -1174,9 +1174,9 @@ namespace Dragons.Logic
 					DragonsOwned [dindex].LavaClickRate  * LavaScreenHeight * 1.15f: 
 					-(DragonsOwned [dindex].LavaGravity  * LavaScreenHeight) * diminish;
 			
-			float lvl;
+			float lvl = DataManager.DynData.LavaCurrentPosition + lavaLevelMult;
 			
-			DataManager.DynData.LavaCurrentPosition = (lvl = DataManager.DynData.LavaCurrentPosition + lavaLevelMult);
+			DataManager.DynData.LavaCurrentPosition = lvl;
 			
 			bool gameOver = false;
 			

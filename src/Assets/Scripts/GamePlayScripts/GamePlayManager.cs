@@ -282,7 +282,7 @@ public class GamePlayManager : MonoBehaviour {
 		float end = DataManager.player.CurrentLavaLevel();
 		float t = 0;
 		
-		while(t<0.05)
+		while(t<adjustedtime)
 		{
 			CurrentLava.transform.localPosition = new Vector3(CurrentLava.transform.localPosition.x,Mathf.Lerp(start,end,t/adjustedtime),CurrentLava.transform.localPosition.z);
 			t+=Time.deltaTime;

@@ -198,10 +198,10 @@ public class ConditionManager : MonoBehaviour {
                     break;
                 }
             }
-            int storyindex = AchievementManager.AllAchievements.AchievementList.FindIndex(x => x.ID == _us.ID);
-            int coreindex = AchievementManager.AllAchievements.AchievementList[storyindex].Conditions.FindIndex(x => x.ID == c.ID);
-            AchievementManager.AllAchievements.AchievementList[storyindex].Conditions[coreindex].ConditionMet = true;
-            AchievementManager.AllAchievements.AchievementList[storyindex].Locked = false;
+            int achievementindex = AchievementManager.AllAchievements.AchievementList.FindIndex(x => x.ID == _us.ID);
+            int coreindex = AchievementManager.AllAchievements.AchievementList[achievementindex].Conditions.FindIndex(x => x.ID == c.ID);
+            AchievementManager.AllAchievements.AchievementList[achievementindex].Conditions[coreindex].ConditionMet = true;
+            AchievementManager.AllAchievements.AchievementList[achievementindex].Locked = false;
             AchievementManager.SaveAchievements();
 
             if (c.UsesEvent)
@@ -227,8 +227,8 @@ public class ConditionManager : MonoBehaviour {
             {
 
                 int coreindex = (int)DataManager.UpgradeLookup[upgrade.ID];
-                int idx3 = DataManager.CoreData.Upgrades[coreindex].Conditions.FindIndex(x => x.ID == c.ID);
-                DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ConditionMet = true;
+                int conditionindex = DataManager.CoreData.Upgrades[coreindex].Conditions.FindIndex(x => x.ID == c.ID);
+                DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ConditionMet = true;
                 c.ConditionMet = true;
 
                 if (upgrade.UType != UpgradeType.Normal)
@@ -262,14 +262,14 @@ public class ConditionManager : MonoBehaviour {
                 int _pidx = DataManager.player.Conditions.FindIndex(x => x.upgradeID == DataManager.CoreData.Upgrades[coreindex].ID);
                 if (_pidx > -1)
                 {
-                    DataManager.player.Conditions[_pidx].CID.Add(DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ID);
-                    EventManager.DB_addCon(DataManager.player.Conditions[_pidx].upgradeID, DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ID);
+                    DataManager.player.Conditions[_pidx].CID.Add(DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ID);
+                    EventManager.DB_addCon(DataManager.player.Conditions[_pidx].upgradeID, DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ID);
                 }
                 else
                 {
-                    MetConditions tmp = new MetConditions { upgradeID = upgrade.ID, CID = new List<int> { DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ID } };
+                    MetConditions tmp = new MetConditions { upgradeID = upgrade.ID, CID = new List<int> { DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ID } };
                     DataManager.player.Conditions.Add(tmp);
-                    EventManager.DB_addCon(upgrade.ID, DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ID);
+                    EventManager.DB_addCon(upgrade.ID, DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ID);
 
                 }
                 EventManager.ui_ShowUpgrade(unlockClause, tmpUstatus.ID);
@@ -349,10 +349,10 @@ public class ConditionManager : MonoBehaviour {
                     break;
                 }
             }
-            int storyindex = AchievementManager.AllAchievements.AchievementList.FindIndex(x => x.ID == _us.ID);
-            int coreindex = AchievementManager.AllAchievements.AchievementList[storyindex].Conditions.FindIndex(x => x.ID == c.ID);
-            AchievementManager.AllAchievements.AchievementList[storyindex].Conditions[coreindex].ConditionMet = true;
-            AchievementManager.AllAchievements.AchievementList[storyindex].Locked = false;
+            int achievementindex = AchievementManager.AllAchievements.AchievementList.FindIndex(x => x.ID == _us.ID);
+            int coreindex = AchievementManager.AllAchievements.AchievementList[achievementindex].Conditions.FindIndex(x => x.ID == c.ID);
+            AchievementManager.AllAchievements.AchievementList[achievementindex].Conditions[coreindex].ConditionMet = true;
+            AchievementManager.AllAchievements.AchievementList[achievementindex].Locked = false;
             AchievementManager.SaveAchievements();
             if (c.UsesEvent)
             {
@@ -405,8 +405,8 @@ public class ConditionManager : MonoBehaviour {
                 }
             }
             int coreindex = DataManager.CoreData.Upgrades.FindIndex(x => x.ID == _us.ID);
-            int idx3 = DataManager.CoreData.Upgrades[coreindex].Conditions.FindIndex(x => x.ID == c.ID);
-            DataManager.CoreData.Upgrades[coreindex].Conditions[idx3].ConditionMet = true;
+            int conditionindex = DataManager.CoreData.Upgrades[coreindex].Conditions.FindIndex(x => x.ID == c.ID);
+            DataManager.CoreData.Upgrades[coreindex].Conditions[conditionindex].ConditionMet = true;
 
             DataManager.CoreData.Upgrades[coreindex].UStatus = UpgradeStatus.New;
             if (c.UsesEvent)
