@@ -8,7 +8,6 @@ using Xunit;
 
 public class SessionTests : GameTest
 {
-    const string Shop = "UI Root/PanelShopUpgrade/Scroll/Grid/";
     const string Options = "UI Root/PanelOptions/";
     const string News = "UI Root/NewsFlash/LabelNewsFlash";
     const string OldSave = "{\"p1\":1,\"p2\":2,\"p4\":100,\"p5\":6,\"p6\":4,\"p8\":1.25,\"p9\":5,\"p10\":[DRAGONS],"
